@@ -178,10 +178,11 @@ namespace AutoAirVents
                 if (_lastVeh == _vehicle)
                 {
                     // While a door sits partly open (between 0.1 and 1), the stored angle is
-                    // re-applied every tick to hold it. Only the left door is re-applied here.
+                    // re-applied every tick to hold it.
                     if ((_doorCurrentAngle > 0.1f) && (_doorCurrentAngle < 1f) || (_doorCurrentAngle2 > 0.1f) && (_doorCurrentAngle2 < 1f))
                     {
                         Function.Call(Hash.SET_VEHICLE_DOOR_CONTROL, _vehicle, leftBackDoor, 5, _staticAngle);
+                        Function.Call(Hash.SET_VEHICLE_DOOR_CONTROL, _vehicle, rightBackDoor, 5, _staticAngle);
                     }
                 }
                 else
@@ -307,9 +308,7 @@ namespace AutoAirVents
                     _editCounter = 1;
                 }
 
-                // Shift only reaches this while the counter is still 0, since it was just
-                // incremented above.
-                if (_editCounter == 0 && Game.IsKeyPressed(Keys.ShiftKey))
+                if (Game.IsKeyPressed(Keys.H))
                 {
                     LoadHUDsettings();
                 }

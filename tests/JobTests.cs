@@ -278,5 +278,30 @@ namespace AutoAirVents.Tests
             Assert.Equal(0.1f, Left(car), 3);
             Assert.Equal(7, Readout.Font);
         }
+        [Fact]
+        public void PartlyOpenDoorsAreHeldAtTheirRatio()
+        {
+            var script = Start();
+            var car = Enter("sultan");
+            Frames(script, 30, Keys.O);
+            Frames(script, 1);
+            car.Doors[VehicleDoorIndex.BackRightDoor].AngleRatio = 0.5f;
+            Frames(script, 1);
+            Assert.Equal(0.3f, Right(car), 3);
+        }
+
+        [Fact]
+        public void HResetsUnsavedHudEdits()
+        {
+            Setting("Edit Mode", "true");
+            var script = Start();
+            Enter("sultan");
+            Frames(script, 1, Keys.ShiftKey);
+            Frames(script, 11, Keys.Right);
+            Assert.Equal(0.293f, Frame.Drawn[0].X, 4);
+            Frames(script, 1, Keys.H);
+            Frames(script, 1);
+            Assert.Equal(0.283f, Frame.Drawn[0].X, 4);
+        }
     }
 }
