@@ -657,7 +657,7 @@ namespace AutoAirVents
             // Coordinates are screen fractions from 0 to 1. The rectangle is black at alpha 144.
             Function.Call(Hash.DRAW_RECT, _rectXpos, _rectYpos, _rectXwidth, _rectYheight, 0, 0, 0, 144);
 
-            Function.Call(Hash.SET_TEXT_SCALE, new InputArgument[] { 0.400f, _fontSize });
+            Function.Call(Hash.SET_TEXT_SCALE, 0.400f, _fontSize);
             Function.Call(Hash.SET_TEXT_FONT, _HUDFont);
             Function.Call(Hash.SET_TEXT_COLOUR, 255, 255, 255, 255);
             Function.Call(Hash.SET_TEXT_DROPSHADOW, 0, 0, 0, 0, 0);
@@ -665,7 +665,7 @@ namespace AutoAirVents
             Function.Call(Hash.ADD_TEXT_COMPONENT_SUBSTRING_PLAYER_NAME, "Oil Temp:");
             Function.Call(Hash.END_TEXT_COMMAND_DISPLAY_TEXT, _oLabelXpos, _oLabelYpos);
 
-            Function.Call(Hash.SET_TEXT_SCALE, new InputArgument[] { 0.400f, _fontSize });
+            Function.Call(Hash.SET_TEXT_SCALE, 0.400f, _fontSize);
             Function.Call(Hash.SET_TEXT_FONT, _HUDFont);
             // The readout turns red at the same threshold that blocks automatic closing.
             if (_currentOilTemperature >= _maxOilTemp)
