@@ -44,7 +44,7 @@ namespace AutoAirVents
 
         private void INISettings()
         {
-            var settings = GTA.ScriptSettings.Load("scripts\\AutoAirVents\\Settings.ini");
+            var settings = ScriptSettings.Load("scripts\\AutoAirVents\\Settings.ini");
 
             _doorSpeed = settings.GetValue<float>("Global Settings", "Opening and Closing Speed", 0.01f);
             _showHUD = settings.GetValue<bool>("Global Settings", "Show HUD", true);
@@ -61,7 +61,7 @@ namespace AutoAirVents
 
         private void LoadHUDsettings()
         {
-            var hud = GTA.ScriptSettings.Load("scripts\\AutoAirVents\\Hud.ini");
+            var hud = ScriptSettings.Load("scripts\\AutoAirVents\\Hud.ini");
 
             _rectXpos = hud.GetValue<float>("HUD SETTINGS", "RECTANGLE X POSITION", 0.283f);
             _rectYpos = hud.GetValue<float>("HUD SETTINGS", "RECTANGLE Y POSITION", 0.9775f);
@@ -77,7 +77,7 @@ namespace AutoAirVents
 
         private void CreateHUDsettings()
         {
-            GTA.ScriptSettings hud = GTA.ScriptSettings.Load("scripts\\AutoAirVents\\Hud.ini");
+            ScriptSettings hud = ScriptSettings.Load("scripts\\AutoAirVents\\Hud.ini");
 
             hud.SetValue<float>("HUD Settings", "Rectangle X Position", 0.283f);
             hud.SetValue<float>("HUD Settings", "Rectangle Y Position", 0.9775f);
@@ -94,7 +94,7 @@ namespace AutoAirVents
 
         private void SaveHUDsettings()
         {
-            GTA.ScriptSettings hud = GTA.ScriptSettings.Load("scripts\\AutoAirVents\\Hud.ini");
+            ScriptSettings hud = ScriptSettings.Load("scripts\\AutoAirVents\\Hud.ini");
 
             hud.SetValue<float>("HUD Settings", "Rectangle X Position", _rectXpos);
             hud.SetValue<float>("HUD Settings", "Rectangle Y Position", _rectYpos);
@@ -111,7 +111,7 @@ namespace AutoAirVents
 
         private void ReadVehicles()
         {
-            BackLeftAndRightDoorVehicles = System.IO.File.ReadAllLines(@"scripts\AutoAirVents\VehicleLists\BackLeftAndRightDoorVehicles.cfg").ToList();
+            BackLeftAndRightDoorVehicles = File.ReadAllLines(@"scripts\AutoAirVents\VehicleLists\BackLeftAndRightDoorVehicles.cfg").ToList();
         }
 
         private void OnTick(object sender, EventArgs e)
